@@ -1,0 +1,11 @@
+using System.Windows.Forms;
+
+namespace Norvetor.PBox.AbstractAutoUpdaterSpace
+{
+    class AbstractUpdaterProperties
+    {
+        public static readonly object UpdateSourceHTTPS =
+      @"https://"
+      + Application.ProductName.Substring(Application.ProductName.IndexOf(".") + 4) + @"/Update/version.txt";
+    }
+}

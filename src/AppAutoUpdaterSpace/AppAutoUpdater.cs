@@ -1,0 +1,150 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using System.ComponentModel;
+using System.Threading;
+using System.Diagnostics;
+using System.Security.Cryptography;
+using System.Security.Policy;
+using System.Runtime.CompilerServices;
+using Norvetor.PBox.AbstractAutoUpdaterSpace;
+using Norvetor.PBox.HelperMethodsSpace;
+using Norvetor.PBox.LoggerSpace;
+using Norvetor.PBox.AutoUpdaterDialogSpace;
+
+namespace Norvetor.PBox.AppAutoUpdaterSpace
+{
+    /// <summary>
+    /// AppAutoUpdater class - is a concrete 'subclass' of the Abstract Prototype Class...
+    /// </summary>
+    public class AppAutoUpdater : AbstractAutoUpdater<AppAutoUpdater>
+    {
+        /// <summary>
+        /// default constructor - 'private' for this Singleton implementation...
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private AppAutoUpdater()
+        {
+            // nothing to do really...
+        }
+
+        /// <summary>
+        /// checks the update server for a new version of the application
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void CheckForUpdate()
+        {
+            try
+            {
+                new System.Threading.Thread(new ThreadStart(delegate
+                {
+                    //get the xml file from the update server...
+                    base.DownloadXML();
+                    //call the private version to do the checking logic...
+                    CheckVersion();
+                })).Start();
+            }
+            catch
+            {
+                //log the exception occurence...
+                ((Logger)ProxyClass.GetLogger()).LogMessage(Norvetor.PBox.HelperMethodsSpace.Language.CurrentLanguage.Sentence68, LogSeverity.Log_Error);
+            }
+        }
+
+        /// <summary>
+        /// begins the update download process
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void StartAppUpdate()
+        {
+            RemovePreviousDownload();
+            //call method to download the file and start the update...
+            DownloadAndStartUpdate(Language.CurrentLanguage.Sentence84, (string)AppUpdaterProperties.AppDownloadFileName);
+        }
+
+        /// <summary>
+        /// defines what happens when the file download is completed
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        protected override void client_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
+        {
+            //call method to invoke a method in the UI to notify the user that the update process has started...
+            OnPropertyChanged(new PropertyChangedEventArgs(Useless));
+
+            //pause the thread briefly...
+            base.WaitNSeconds(1);
+
+            if (base.MD5Verify((string)AppUpdaterProperties.AppDownloadFileName, (string)base.GetUpdateInfo(Checksum)))
+            {
+                ExtractandLaunch();
+            }
+        }
+
+        /// <summary>
+        /// compares the version on the update server with the current installed version
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void CheckVersion()
+        {
+            System.Version iCurrentAppVersion = default(System.Version);
+            try
+            {
+                var actualVersion = base.GetUpdateInfo(Version);
+                System.Version vLatestVersion = new System.Version(actualVersion.Substring(actualVersion.IndexOf("=", System.StringComparison.Ordinal) + 1));
+                //get the current version
+                iCurrentAppVersion = new System.Version(Application.ProductVersion);
+                //compare against the XML - local to the actual version number
+                if (vLatestVersion.CompareTo(iCurrentAppVersion) > 0)
+                {
+                    //there is a new version available, so we'll prompt the user to download...
+                    new AutoUpdaterDialog(iCurrentAppVersion.ToString(), vLatestVersion.ToString(), GetChangelog(Changelog));
+                }
+            }
+            catch
+            {
+                ((Logger)ProxyClass.GetLogger()).LogMessage(Language.CurrentLanguage.Sentence87, LogSeverity.Log_Error);
+            }
+        }
+
+        /// <summary>
+        /// extract a new version, launch it and exit
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void ExtractandLaunch()
+        {
+            string szCommand = default(string), szTempDir = default(string);
+
+            szCommand = (string)base.GetUpdateInfo(Language.CurrentLanguage.Sentence84);
+            szCommand = szCommand.Substring(szCommand.LastIndexOf('/') + 1);
+            szCommand = szCommand.Replace(Coordinates, Extension);
+
+            szTempDir = (string)Path.GetTempPath() + szCommand;
+            //remove the file if it exists
+            this.DeleteOldFile(szTempDir);
+
+            this.ExtractFile((string)AppUpdaterProperties.AppDownloadFileName);
+            try
+            {
+                Process.Start(szTempDir);
+                Application.Exit();
+            }
+            catch (Exception ex)
+            {
+                ((Logger)ProxyClass.GetLogger()).LogMessage(Language.CurrentLanguage.Sentence88 + ex.Message, LogSeverity.Log_Error);
+            }
+        }
+
+        /// <summary>
+        /// method to remove previous downloads that may be present
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void RemovePreviousDownload()
+        {
+            try
+            {
+                File.Delete((string)AppUpdaterProperties.AppDownloadFileName);
+            }
+            catch { }
+        }
+    }
+}

@@ -1,0 +1,36 @@
+using System.IO;
+using System.Runtime.CompilerServices;
+using Norvetor.PBox.HelperMethodsSpace;
+
+namespace Norvetor.PBox.AppAutoUpdaterSpace
+{
+    /// <summary>
+    /// AppUpdaterProperties class - is an internal class that represents the properties associated with updating the application
+    /// </summary>
+    internal class AppUpdaterProperties
+    {
+        /// <summary>
+        /// field representing the AppDownload file name
+        /// </summary>
+        public static readonly object AppDownloadFileName;
+
+        /// <summary>
+        /// default constructor
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public AppUpdaterProperties()
+        {
+            // nothing to do really...
+        }
+
+        /// <summary>
+        /// static constructor
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static AppUpdaterProperties()
+        {
+            //set the file name for installer download...
+            AppDownloadFileName = Path.GetTempPath() + Language.CurrentLanguage.Sentence123;
+        }
+    }
+}
