@@ -3,7 +3,6 @@ using System.IO;
 using System.Windows.Forms;
 using System.Diagnostics;
 using Norvetor.PBox.PBox_SensorSpace;
-using Norvetor.PBox.PBox_DatabaseSpace;
 using System.Threading;
 using System.Runtime.CompilerServices;
 
@@ -75,6 +74,13 @@ namespace Norvetor.PBox {
             File.Delete(tempFilePath);
             File.Delete(tempFilePathConfig);
             File.Delete(tempFilePathDriver);
+        }
+
+        /// <summary>
+        /// Makes the temp folders that the update writes into.
+        /// </summary>
+        private static void PrepareUpdate(FirmwareUpdater updater) {
+            Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "libusb-win32-device-bin-0.1.12.2", "bin", "amd64"));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -19,6 +19,16 @@ namespace Norvetor.PBox.AppAutoUpdaterSpace
     /// </summary>
     public class AppAutoUpdater : AbstractAutoUpdater<AppAutoUpdater>
     {
+        // the notice raised when the package download completes
+        private const string Useless = UpdaterChangeEventStrings.InProgress;
+        // keys in version.txt
+        private const string Checksum = "APP_MD5_KEY";
+        private const string Version = "APP_VERSION_KEY";
+        private const string Changelog = "APP_CHANGELOG_KEY";
+        // the package's file name ends in Coordinates, the program's in Extension
+        private const string Coordinates = ".zip";
+        private const string Extension = ".exe";
+
         /// <summary>
         /// default constructor - 'private' for this Singleton implementation...
         /// </summary>

@@ -26,6 +26,8 @@ namespace Norvetor.PBox.FirmwareAutoUpdaterSpace
             InitializeUpdater(this);
         }
 
+        partial void InitializeUpdater(FirmwareAutoUpdater updater);
+
         /// <summary>
         ///     Updaters to start updating.
         /// </summary>

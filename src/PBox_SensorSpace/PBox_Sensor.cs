@@ -174,6 +174,11 @@ namespace Norvetor.PBox.PBox_SensorSpace
             return String.Empty;
         }
 
+        public string[] GetPortNames()
+        {
+            return theSource.GetPortNames();
+        }
+
         /// <summary>
         /// Replaces any existing source with a fresh one bound to comPort before trying to connect.
         /// </summary>

@@ -39,6 +39,27 @@ namespace Norvetor.PBox.SerialCommunicationSpace
         BackgroundWorker[] findDeviceThreads;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
+        public SerialCommunication()
+        {
+            SerialWrites = new ConcurrentQueue<string>();
+            receivedData = new StringBuilder();
+            maxWorkers = 32;
+            findDeviceThreads = new BackgroundWorker[maxWorkers];
+            for (int i = 0; i < maxWorkers; i++)
+            {
+                findDeviceThreads[i] = new BackgroundWorker();
+                findDeviceThreads[i].WorkerSupportsCancellation = true;
+                findDeviceThreads[i].DoWork += FindDeviceOnPort;
+            }
+            writeTimer = new Timer(100);
+            writeTimer.Elapsed += WriteToDevice;
+            searchTimer = new Timer(2000);
+            searchTimer.Elapsed += SearchDevice;
+            searchTimer.Start();
+            AppDomain.CurrentDomain.ProcessExit += (sender, e) => CloseSerialOnExit();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
         public override void SetManualSearchOnPort(string port)
         {
             searchOnPort = port;

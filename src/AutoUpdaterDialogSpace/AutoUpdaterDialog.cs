@@ -1,0 +1,58 @@
+using System;
+using System.ComponentModel;
+using System.Windows.Forms;
+using Norvetor.PBox.AbstractAutoUpdaterSpace;
+using Norvetor.PBox.AppAutoUpdaterSpace;
+
+namespace Norvetor.PBox.AutoUpdaterDialogSpace
+{
+    /// <summary>
+    /// Offers a program update; shows itself modally as soon as it is made.
+    /// </summary>
+    public partial class AutoUpdaterDialog : Form
+    {
+        public AutoUpdaterDialog(string currentVersion, string latestVersion, string changelog)
+            : this()
+        {
+            ShowVersions(currentVersion, latestVersion, changelog);
+            ShowDialog();
+        }
+
+        protected AutoUpdaterDialog()
+        {
+            InitializeComponent();
+        }
+
+        protected void ShowVersions(string currentVersion, string latestVersion, string changelog)
+        {
+            labelCurrentVersion.Text += currentVersion;
+            labelLatestVersion.Text += latestVersion;
+            textBoxChangelog.Text = changelog;
+        }
+
+        protected virtual void StartUpdate()
+        {
+            AppAutoUpdater.GetInstance().PropertyChanged += Updater_PropertyChanged;
+            AppAutoUpdater.GetInstance().StartAppUpdate();
+        }
+
+        protected virtual int GetDownloadPercentage()
+        {
+            return AppAutoUpdater.GetInstance().GetDownloadPercentage();
+        }
+
+        protected void Updater_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == UpdaterChangeEventStrings.DownloadProgress)
+            {
+                BeginInvoke(new MethodInvoker(delegate { progressBarDownload.Value = GetDownloadPercentage(); }));
+            }
+        }
+
+        private void buttonUpdate_Click(object sender, EventArgs e)
+        {
+            buttonUpdate.Enabled = false;
+            StartUpdate();
+        }
+    }
+}
