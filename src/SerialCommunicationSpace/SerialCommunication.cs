@@ -395,6 +395,11 @@ namespace Norvetor.PBox.SerialCommunicationSpace
             }
             try
             {
+                // Mono never raises DataReceived, so the write timer hands it the waiting bytes.
+                if (Type.GetType("Mono.Runtime") != null && theSerialPort.BytesToRead > 0)
+                {
+                    lock (receivedData) DataReceivedHandler(theSerialPort, null);
+                }
                 string command = "";
                 // At most one command is sent per tick, which spaces commands by the write timer's
                 // interval.
