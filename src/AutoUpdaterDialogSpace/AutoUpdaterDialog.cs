@@ -47,6 +47,11 @@ namespace Norvetor.PBox.AutoUpdaterDialogSpace
             {
                 BeginInvoke(new MethodInvoker(delegate { progressBarDownload.Value = GetDownloadPercentage(); }));
             }
+            else if (e.PropertyName == UpdaterChangeEventStrings.InProgress)
+            {
+                // The download is done and the update is starting: the dialog has done its part.
+                BeginInvoke(new MethodInvoker(Close));
+            }
         }
 
         private void buttonUpdate_Click(object sender, EventArgs e)
