@@ -135,7 +135,7 @@ namespace Norvetor.PBox.PBox_SensorSpace
 
         public static bool IsValid(string sentence)
         {
-            int start = sentence.IndexOf("$") + 1;
+            int start = sentence.IndexOf("*") + 1;
 
             int end = sentence.Length - 1;
 
