@@ -14,14 +14,19 @@ mkdir -p stubs/bin
 gcc -shared -fPIC -o stubs/bin/libioctl_shim.so stubs/ioctl_shim.c -ldl
 PRELOAD=$PWD/stubs/bin/libioctl_shim.so
 export MONO_IOMAP=all
-python3 stubs/update_site.py src/bin/Debug/net48 stubs/bin/site > stubs/bin/update_site.log 2>&1 &
+certificate=/var/lib/pbox-update-site/localhost.crt
+python3 stubs/update_site.py src/bin/Debug/net48 stubs/bin/site "$(dirname $certificate)" > stubs/bin/update_site.log 2>&1 &
 site_pid=$!
 trap 'kill $site_pid' EXIT
 until grep -q ready stubs/bin/update_site.log; do
     kill -0 $site_pid 2>/dev/null || { cat stubs/bin/update_site.log; exit 1; }
     sleep 0.2
 done
-if ! cmp -s stubs/bin/site/localhost.crt /usr/local/share/ca-certificates/pbox-localhost.crt; then
-    cp stubs/bin/site/localhost.crt /usr/local/share/ca-certificates/pbox-localhost.crt
+if ! cmp -s $certificate /usr/local/share/ca-certificates/pbox-localhost.crt; then
+    # Mono's store keeps the certificates it was given; an older one for localhost would stand in the way.
+    for cer in /etc/mono/certstore/certs/Trust/*.cer; do
+        if openssl x509 -inform der -in "$cer" -noout -subject | grep -q '= localhost$'; then rm "$cer"; fi
+    done
+    cp $certificate /usr/local/share/ca-certificates/pbox-localhost.crt
     update-ca-certificates >/dev/null
 fi

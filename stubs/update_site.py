@@ -4,10 +4,10 @@
 At its start it builds, under <site>/Update: the program package (a zip of the built program,
 PBox.zip, which holds PBox.exe), the firmware package (a zip holding a small Intel HEX file), a
 changelog for each and version.txt with their versions, addresses and MD5s; it makes a self-signed
-certificate for localhost in <site> unless one is there, prints 'ready' and serves <site> over
-HTTPS on localhost port 443. The scripts that start it add <site>/localhost.crt to the machine's
-trust store.
-Run as root: python3 stubs/update_site.py <folder of the built program> <site folder>
+certificate for localhost in <certificate folder> unless one is there, prints 'ready' and serves
+<site> over HTTPS on localhost port 443. The scripts that start it add the certificate to the
+machine's trust store.
+Run as root: python3 stubs/update_site.py <folder of the built program> <site folder> <certificate folder>
 """
 import hashlib, http.server, os, ssl, subprocess, sys, zipfile
 
@@ -58,10 +58,11 @@ def build(program, site):
 
 
 def main():
-    program, site = sys.argv[1], sys.argv[2]
+    program, site, certificates = sys.argv[1:4]
     build(program, site)
-    cert, key = os.path.join(site, 'localhost.crt'), os.path.join(site, 'localhost.key')
+    cert, key = os.path.join(certificates, 'localhost.crt'), os.path.join(certificates, 'localhost.key')
     if not os.path.exists(cert):
+        os.makedirs(certificates, exist_ok=True)
         subprocess.run(['openssl', 'req', '-x509', '-newkey', 'rsa:2048', '-nodes', '-days', '3650',
                         '-subj', '/CN=localhost', '-addext', 'subjectAltName=DNS:localhost',
                         '-keyout', key, '-out', cert], check=True, capture_output=True)
