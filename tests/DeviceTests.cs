@@ -24,12 +24,23 @@ namespace Norvetor.PBox.Tests
             ProxyClass.GetDeviceInformation().IsConnected = false;
         }
 
+        /// <summary>Fills the port list as the shown window does, and picks the port.</summary>
+        private static void ChoosePort(string port)
+        {
+            var ports = UI.Control<ComboBox>("comboBoxPorts");
+            UI.Get(() =>
+            {
+                if (ports.Items.Count == 0) ports.Items.AddRange(ProxyClass.GetDevice().GetPortNames());
+                ports.SelectedIndex = -1;
+                return ports.SelectedItem = port;
+            });
+            Assert.Equal(Resources.Disconnect, UI.Get(() => ports.Items[0]));
+        }
+
         [Fact]
         public void ChoosingThePort_Connects_AndReadsTypeAndFirmware()
         {
-            var ports = UI.Control<ComboBox>("comboBoxPorts");
-            UI.Get(() => { ports.Items.AddRange(ProxyClass.GetDevice().GetPortNames()); return ports.SelectedItem = DeviceStandIn.Port; });
-            Assert.Equal(Resources.Disconnect, UI.Get(() => ports.Items[0]));
+            ChoosePort(DeviceStandIn.Port);
 
             DeviceInformation info = ProxyClass.GetDeviceInformation();
             Assert.True(UI.WaitFor(() => info.DeviceFirmware == "1.0.0"));
@@ -37,6 +48,22 @@ namespace Norvetor.PBox.Tests
             Assert.Equal(DeviceType.PBox, info.DeviceType);
             Assert.Equal(DeviceStandIn.Port, ProxyClass.GetDevice().GetConnectionPortName());
             Assert.True(UI.WaitFor(() => UI.Get(() => UI.Control<Label>("labelFirmware").Text) == "Firmware: 1.0.0"));
+        }
+
+        [Fact]
+        public void NewerFirmware_IsOffered_AndFlashedWithAvrdude()
+        {
+            ChoosePort(DeviceStandIn.Port);
+
+            Form offer = UI.FindWindow("PBox firmware update", 30);
+            Assert.NotNull(offer);
+            offer.Invoke(new MethodInvoker(() => ((Button)offer.Controls.Find("buttonUpdate", true)[0]).PerformClick()));
+            Assert.NotNull(UI.CloseWindow("Warning", 30, DialogResult.OK));
+            // "Firmware programming finished." comes as Info; "canceled" would come as Warning.
+            Assert.NotNull(UI.CloseWindow("Info", 30));
+            UI.CloseWindow("PBox firmware update");
+            // The port that was released for avrdude is found again.
+            Assert.True(UI.WaitFor(() => ProxyClass.GetDevice().GetConnectionPortName() == DeviceStandIn.Port));
         }
 
         [Fact]

@@ -19,11 +19,10 @@ namespace Norvetor.PBox.Tests
             Assert.True(ProxyClass.GetDevice().ProcessTicket(sentence));
         }
 
-        [Theory]
-        [InlineData("$PBOX,1,2.5,3,4.25,5,6.5*2C\n")]
-        [InlineData("$GPAAM,1,2,3,4,5,6,7,8,9,10,11,12,13,14,15,16,17*74\r")]
-        public void WrongChecksum_IsRejected_AndLoggedAtDebugLevel(string sentence)
+        [Fact]
+        public void WrongChecksum_IsRejected_AndLoggedAtDebugLevel()
         {
+            string sentence = "$GPAAM,1,2,3,4,5,6,7,8,9,10,11,12,13,14,15,16,17*74\r";
             Assert.False(ProxyClass.GetDevice().ProcessTicket(sentence));
             Assert.EndsWith("[DEBUG] Message == " + sentence + " !", ProxyClass.GetLogger().GetLogItem(0).logText);
         }

@@ -64,12 +64,19 @@ namespace Norvetor.PBox.Tests
             return true;
         }
 
-        /// <summary>Waits for an open window with the given title and closes it.</summary>
-        public static Form CloseWindow(string title, int seconds = 15)
+        /// <summary>Waits for a window with the given title.</summary>
+        public static Form FindWindow(string title, int seconds = 15)
         {
             Form found = null;
             WaitFor(() => (found = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == title && f.Visible)) != null, seconds);
-            if (found != null) found.Invoke(new MethodInvoker(found.Close));
+            return found;
+        }
+
+        /// <summary>Waits for a modal window with the given title and closes it with the answer.</summary>
+        public static Form CloseWindow(string title, int seconds = 15, DialogResult answer = DialogResult.Cancel)
+        {
+            Form found = FindWindow(title, seconds);
+            if (found != null) found.Invoke(new MethodInvoker(() => found.DialogResult = answer));
             return found;
         }
     }

@@ -109,6 +109,7 @@ namespace Norvetor.PBox.AutoUpdaterDialogSpace
             this.Name = "AutoUpdaterDialog";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "PBox update";
+            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.AutoUpdaterDialog_FormClosed);
             this.ResumeLayout(false);
             this.PerformLayout();
 

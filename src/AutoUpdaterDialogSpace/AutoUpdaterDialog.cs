@@ -11,6 +11,8 @@ namespace Norvetor.PBox.AutoUpdaterDialogSpace
     /// </summary>
     public partial class AutoUpdaterDialog : Form
     {
+        private INotifyPropertyChanged followedUpdater;
+
         public AutoUpdaterDialog(string currentVersion, string latestVersion, string changelog)
             : this()
         {
@@ -32,8 +34,17 @@ namespace Norvetor.PBox.AutoUpdaterDialogSpace
 
         protected virtual void StartUpdate()
         {
-            AppAutoUpdater.GetInstance().PropertyChanged += Updater_PropertyChanged;
+            Follow(AppAutoUpdater.GetInstance());
             AppAutoUpdater.GetInstance().StartAppUpdate();
+        }
+
+        /// <summary>
+        /// Shows the updater's progress until the dialog closes.
+        /// </summary>
+        protected void Follow(INotifyPropertyChanged updater)
+        {
+            followedUpdater = updater;
+            updater.PropertyChanged += Updater_PropertyChanged;
         }
 
         protected virtual int GetDownloadPercentage()
@@ -41,7 +52,7 @@ namespace Norvetor.PBox.AutoUpdaterDialogSpace
             return AppAutoUpdater.GetInstance().GetDownloadPercentage();
         }
 
-        protected void Updater_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        private void Updater_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             if (e.PropertyName == UpdaterChangeEventStrings.DownloadProgress)
             {
@@ -58,6 +69,14 @@ namespace Norvetor.PBox.AutoUpdaterDialogSpace
         {
             buttonUpdate.Enabled = false;
             StartUpdate();
+        }
+
+        private void AutoUpdaterDialog_FormClosed(object sender, FormClosedEventArgs e)
+        {
+            if (followedUpdater != null)
+            {
+                followedUpdater.PropertyChanged -= Updater_PropertyChanged;
+            }
         }
     }
 }

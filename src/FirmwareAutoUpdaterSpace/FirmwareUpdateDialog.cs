@@ -15,7 +15,7 @@ namespace Norvetor.PBox.FirmwareAutoUpdaterSpace
 
         protected override void StartUpdate()
         {
-            FirmwareAutoUpdater.GetInstance().PropertyChanged += Updater_PropertyChanged;
+            Follow(FirmwareAutoUpdater.GetInstance());
             FirmwareAutoUpdater.GetInstance().StartFirmwareUpdate(ProxyClass.GetDeviceInformation().GetDeviceType(), FirmwareVersion.Standard);
         }
 
