@@ -7,7 +7,8 @@ using Norvetor.PBox.AppAutoUpdaterSpace;
 namespace Norvetor.PBox.AutoUpdaterDialogSpace
 {
     /// <summary>
-    /// Offers a program update; shows itself modally as soon as it is made.
+    /// Offers a program update; shows itself, owned by the main window and on its thread, as soon
+    /// as it is made.
     /// </summary>
     public partial class AutoUpdaterDialog : Form
     {
@@ -17,7 +18,8 @@ namespace Norvetor.PBox.AutoUpdaterDialogSpace
             : this()
         {
             ShowVersions(currentVersion, latestVersion, changelog);
-            ShowDialog();
+            MainForm owner = ProxyClass.GetMainForm();
+            owner.BeginInvoke(new MethodInvoker(() => Show(owner)));
         }
 
         protected AutoUpdaterDialog()
