@@ -18,7 +18,7 @@ certificate=/var/lib/pbox-update-site/localhost.crt
 python3 stubs/update_site.py src/bin/Debug/net48 stubs/bin/site "$(dirname $certificate)" > stubs/bin/update_site.log 2>&1 &
 site_pid=$!
 trap 'kill $site_pid' EXIT
-until grep -q ready stubs/bin/update_site.log; do
+until grep -qs ready stubs/bin/update_site.log; do
     kill -0 $site_pid 2>/dev/null || { cat stubs/bin/update_site.log; exit 1; }
     sleep 0.2
 done
