@@ -24,7 +24,8 @@ namespace Norvetor.PBox.Tests
             device.OutputDataReceived += (sender, e) => { lock (received) received.AppendLine(e.Data); };
             device.BeginOutputReadLine();
             silent = Run("91 --silent");
-            UI.WaitFor(() => File.Exists(Port) && File.Exists(SilentPort));
+            // The device prints a line once it listens, so a test's later reads see only what it received.
+            UI.WaitFor(() => File.Exists(SilentPort) && Received.Length > 0);
         }
 
         public string Received
@@ -41,8 +42,22 @@ namespace Norvetor.PBox.Tests
             });
         }
 
+        /// <summary>
+        /// Ends the program's connection as choosing another port does, shows the device as
+        /// disconnected, so no firmware update is offered after the test, and declines an update
+        /// that was offered while it was connected.
+        /// </summary>
+        public static void Disconnect()
+        {
+            ProxyClass.GetDevice().Cleanup();
+            ProxyClass.GetDeviceInformation().IsConnected = false;
+            UI.CloseWindow("PBox firmware update", 0);
+        }
+
         public void Dispose()
         {
+            // A connection left to the killed port would log a write error on every tick.
+            if (ProxyClass.GetMainForm() != null) Disconnect();
             device.Kill();
             silent.Kill();
             Thread.Sleep(500);

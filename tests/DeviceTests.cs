@@ -19,9 +19,7 @@ namespace Norvetor.PBox.Tests
 
         public void Dispose()
         {
-            ProxyClass.GetDevice().Cleanup();
-            // Shown as disconnected, so no firmware update is offered after the test.
-            ProxyClass.GetDeviceInformation().IsConnected = false;
+            DeviceStandIn.Disconnect();
         }
 
         /// <summary>Fills the port list as the shown window does, and picks the port.</summary>
