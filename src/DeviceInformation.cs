@@ -127,15 +127,14 @@ namespace Norvetor.PBox
             }
             set
             {
-                // Compares before the new value is stored, so the event fires and the update check
-                // restarts while the old firmware string is still held. Throws if the value passed
-                // in is null.
+                // The new value is stored before the event fires, as the other properties do, so
+                // listeners read the new firmware. Throws if the value passed in is null.
                 if (deviceFirmware.CompareTo(value) != 0)
                 {
+                    deviceFirmware = value;
                     OnPropertyChanged(new PropertyChangedEventArgs(ProxyClass._str_Device[18]));
                     ProxyClass.GetMainForm().StartFirmwareUpdateCheckTimer();
                 }
-                deviceFirmware = value;
             }
         }
 

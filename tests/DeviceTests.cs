@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Threading;
 using System.Windows.Forms;
 using Norvetor.PBox.CommandLineSpace;
@@ -46,6 +47,25 @@ namespace Norvetor.PBox.Tests
             Assert.Equal(DeviceType.PBox, info.DeviceType);
             Assert.Equal(DeviceStandIn.Port, ProxyClass.GetDevice().GetConnectionPortName());
             Assert.True(UI.WaitFor(() => UI.Get(() => UI.Control<Label>("labelFirmware").Text) == "Firmware: 1.0.0"));
+        }
+
+        [Fact]
+        public void FirmwareChange_IsNotifiedWithTheNewVersionStored()
+        {
+            DeviceInformation info = ProxyClass.GetDeviceInformation();
+            string seen = null;
+            PropertyChangedEventHandler read = (sender, e) => seen = info.DeviceFirmware;
+            info.PropertyChanged += read;
+            try
+            {
+                info.DeviceFirmware = "1.0.0";
+            }
+            finally
+            {
+                info.PropertyChanged -= read;
+                info.DeviceFirmware = AppProperties.invalid_firmware;
+            }
+            Assert.Equal("1.0.0", seen);
         }
 
         [Fact]
