@@ -72,11 +72,11 @@ namespace Norvetor.PBox.Tests
             return found;
         }
 
-        /// <summary>Waits for a window with the given title and closes it, a modal one with the answer.</summary>
+        /// <summary>Waits for a modal window with the given title and closes it with the answer.</summary>
         public static Form CloseWindow(string title, int seconds = 15, DialogResult answer = DialogResult.Cancel)
         {
             Form found = FindWindow(title, seconds);
-            if (found != null) found.Invoke(new MethodInvoker(() => { if (found.Modal) found.DialogResult = answer; else found.Close(); }));
+            if (found != null) found.Invoke(new MethodInvoker(() => found.DialogResult = answer));
             return found;
         }
     }

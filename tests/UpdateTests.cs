@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.IO;
 using System.Threading;
+using System.Windows.Forms;
 using Norvetor.PBox.AppAutoUpdaterSpace;
 using Norvetor.PBox.AutoUpdaterDialogSpace;
 using Norvetor.PBox.FirmwareAutoUpdaterSpace;
@@ -84,11 +85,13 @@ namespace Norvetor.PBox.Tests
             {
                 File.WriteAllText(version, served.Replace("APP_VERSION_KEY=1.1.0", "APP_VERSION_KEY=1.0.0"));
                 AppAutoUpdater.GetInstance().CheckForUpdate();
-                Assert.Null(UI.CloseWindow("PBox update", 5));
+                Assert.Null(UI.FindWindow("PBox update", 5));
 
                 File.WriteAllText(version, served);
                 AppAutoUpdater.GetInstance().CheckForUpdate();
-                Assert.IsType<AutoUpdaterDialog>(UI.CloseWindow("PBox update"));
+                var dialog = Assert.IsType<AutoUpdaterDialog>(UI.FindWindow("PBox update"));
+                dialog.Invoke(new MethodInvoker(((Button)dialog.Controls.Find("buttonCancel", true)[0]).PerformClick));
+                Assert.True(UI.WaitFor(() => UI.FindWindow("PBox update", 0) == null, 5));
             }
             finally
             {

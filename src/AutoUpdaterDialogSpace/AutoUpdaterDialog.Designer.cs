@@ -90,6 +90,7 @@ namespace Norvetor.PBox.AutoUpdaterDialogSpace
             this.buttonCancel.TabIndex = 5;
             this.buttonCancel.Text = "Close";
             this.buttonCancel.UseVisualStyleBackColor = true;
+            this.buttonCancel.Click += new System.EventHandler(this.buttonCancel_Click);
             // 
             // AutoUpdaterDialog
             // 

@@ -73,6 +73,11 @@ namespace Norvetor.PBox.AutoUpdaterDialogSpace
             StartUpdate();
         }
 
+        private void buttonCancel_Click(object sender, EventArgs e)
+        {
+            Close();
+        }
+
         private void AutoUpdaterDialog_FormClosed(object sender, FormClosedEventArgs e)
         {
             if (followedUpdater != null)
