@@ -75,7 +75,7 @@ namespace Norvetor.PBox.Tests
 
             Form offer = UI.FindWindow("PBox firmware update", 30);
             Assert.NotNull(offer);
-            offer.Invoke(new MethodInvoker(() => ((Button)offer.Controls.Find("buttonUpdate", true)[0]).PerformClick()));
+            offer.Invoke(new MethodInvoker(UI.Control<Button>("buttonUpdate", offer).PerformClick));
             Assert.NotNull(UI.CloseWindow("Warning", 30, DialogResult.OK));
             // "Firmware programming finished." comes as Info; "canceled" would come as Warning.
             Assert.NotNull(UI.CloseWindow("Info", 30));

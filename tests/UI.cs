@@ -48,9 +48,10 @@ namespace Norvetor.PBox.Tests
             return (T)Form.Invoke(read);
         }
 
-        public static T Control<T>(string name) where T : Control
+        /// <summary>The named control in the given window, or in the main window.</summary>
+        public static T Control<T>(string name, Form window = null) where T : Control
         {
-            return (T)Form.Controls.Find(name, true)[0];
+            return (T)(window ?? Form).Controls.Find(name, true)[0];
         }
 
         public static bool WaitFor(Func<bool> condition, int seconds = 15)

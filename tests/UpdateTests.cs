@@ -90,7 +90,7 @@ namespace Norvetor.PBox.Tests
                 File.WriteAllText(version, served);
                 AppAutoUpdater.GetInstance().CheckForUpdate();
                 var dialog = Assert.IsType<AutoUpdaterDialog>(UI.FindWindow("PBox update"));
-                dialog.Invoke(new MethodInvoker(((Button)dialog.Controls.Find("buttonCancel", true)[0]).PerformClick));
+                dialog.Invoke(new MethodInvoker(UI.Control<Button>("buttonCancel", dialog).PerformClick));
                 Assert.True(UI.WaitFor(() => UI.FindWindow("PBox update", 0) == null, 5));
             }
             finally
