@@ -149,17 +149,18 @@ namespace Norvetor.PBox
                 if (isConnected != value)
                 {
                     isConnected = value;
-                    // All three properties raise the event under the same name taken from the
-                    // string table, so listeners get one notice for any change.
-                    OnPropertyChanged(new PropertyChangedEventArgs(ProxyClass._str_Device[18]));
 
                     if (value == false)
                     {
-                        // A disconnect drops the firmware to the placeholder without raising an
-                        // event or restarting the check. A unit connected later then counts as
-                        // changed once its firmware is set.
+                        // A disconnect drops the firmware to the placeholder before the notice
+                        // below, without an event or check restart of its own. A unit connected
+                        // later then counts as changed once its firmware is set.
                         deviceFirmware = AppProperties.invalid_firmware;
                     }
+
+                    // All three properties raise the event under the same name taken from the
+                    // string table, so listeners get one notice for any change.
+                    OnPropertyChanged(new PropertyChangedEventArgs(ProxyClass._str_Device[18]));
                 }
             }
         }

@@ -69,6 +69,7 @@ namespace Norvetor.PBox {
             } else {
                 MessageBox.Show("Firmware programming canceled.", "Warning", MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
             }
+            exeProc.Dispose();
 
             // Temp files are deleted only on this path; an exception earlier leaves them behind.
             File.Delete(tempFilePath);

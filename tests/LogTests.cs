@@ -1,5 +1,7 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Threading;
 using System.Windows.Forms;
 using Norvetor.PBox.LoggerSpace;
 using Xunit;
@@ -35,7 +37,7 @@ namespace Norvetor.PBox.Tests
         }
 
         [Fact]
-        public void AutoSave_WritesWholeLogToMarulaLog()
+        public void AutoSave_WritesWholeLogToMarulaLog_AndRetriesEachSecondWhenItCannot()
         {
             string documents = Path.Combine(Path.GetTempPath(), "pbox-documents-" + Guid.NewGuid().ToString("N"));
             AppProperties.LogSavePath = Path.Combine(documents, "PBox");
@@ -46,6 +48,14 @@ namespace Norvetor.PBox.Tests
                 ProxyClass.GetLogger().LogMessage("saved message");
                 string file = Path.Combine(AppProperties.LogSavePath, "marula.log");
                 Assert.True(UI.WaitFor(() => File.Exists(file) && File.ReadAllText(file).Contains(" saved message"), 5));
+
+                // A folder in the file's place keeps it from being opened for writing.
+                File.Delete(file);
+                Directory.CreateDirectory(file);
+                // Saving stops; the saver then waits a second between tries, so it takes little time.
+                TimeSpan used = Process.GetCurrentProcess().TotalProcessorTime;
+                Thread.Sleep(3000);
+                Assert.InRange(Process.GetCurrentProcess().TotalProcessorTime - used, TimeSpan.Zero, TimeSpan.FromSeconds(1));
             }
             finally
             {

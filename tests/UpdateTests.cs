@@ -77,6 +77,36 @@ namespace Norvetor.PBox.Tests
         }
 
         [Fact]
+        public void PackagesMissingOnTheSite_LogTheDownloadError()
+        {
+            string program = Path.Combine(Site, "PBox.zip");
+            string package = Path.Combine(Site, "PBoxFirmware.UPDATER_NAME_OLD_PART");
+            int errors = 0;
+            PropertyChangedEventHandler watch = (sender, e) => { if (e.PropertyName == "DownloadError") Interlocked.Increment(ref errors); };
+            AppAutoUpdater.GetInstance().PropertyChanged += watch;
+            firmware.PropertyChanged += watch;
+            File.Move(program, program + ".away");
+            File.Move(package, package + ".away");
+            try
+            {
+                AppAutoUpdater.GetInstance().StartAppUpdate();
+                Assert.True(UI.WaitFor(() => errors == 1));
+                Assert.Contains("(404)", ProxyClass.GetLogger().GetLogItem(0).logText);
+
+                firmware.StartFirmwareUpdate(DeviceType.PBox, FirmwareVersion.Standard);
+                Assert.True(UI.WaitFor(() => errors == 2));
+                Assert.Contains("(404)", ProxyClass.GetLogger().GetLogItem(0).logText);
+            }
+            finally
+            {
+                AppAutoUpdater.GetInstance().PropertyChanged -= watch;
+                firmware.PropertyChanged -= watch;
+                File.Move(program + ".away", program);
+                File.Move(package + ".away", package);
+            }
+        }
+
+        [Fact]
         public void NewerProgramOnTheSite_OpensUpdateDialog_EqualOneDoesNot()
         {
             string version = Path.Combine(Site, "version.txt");

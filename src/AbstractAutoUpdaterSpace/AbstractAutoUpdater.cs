@@ -108,7 +108,7 @@ namespace Norvetor.PBox.AbstractAutoUpdaterSpace
                     };
                     ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
 
-                    string[] sourceStrings = client.DownloadString((string)AbstractUpdaterProperties.UpdateSourceHTTPS).Split('\n');
+                    string[] sourceStrings = client.DownloadString((string)AbstractUpdaterProperties.UpdateSourceHTTPS).Split(new[] { "\r\n", "\n" }, StringSplitOptions.None);
                     updateInfo = new List<string>(sourceStrings);
                 }
                 catch (Exception e)
@@ -162,7 +162,10 @@ namespace Norvetor.PBox.AbstractAutoUpdaterSpace
                 try
                 {
                     string sourceUri = this.GetUpdateInfo(url);
-                    return new StreamReader(client.OpenRead(sourceUri)).ReadToEnd().Replace(@"\n", Environment.NewLine);
+                    using (StreamReader reader = new StreamReader(client.OpenRead(sourceUri)))
+                    {
+                        return reader.ReadToEnd().Replace(@"\n", Environment.NewLine);
+                    }
                 }
                 catch (Exception e)
                 {

@@ -90,7 +90,12 @@ namespace Norvetor.PBox.FirmwareAutoUpdaterSpace
         {
             OnPropertyChanged(new PropertyChangedEventArgs("DOWNLOAD_COMPLETED_PROPERTY"));
             WaitNSeconds(1);
-            if (MD5Verify(FirmwareUpdaterProperties.FirmwareDownloadFileName, updateMD5))
+            if (e.Error != null)
+            {
+                ProxyClass.GetLogger().LogMessage(e.Error.Message, LogSeverity.Log_Error);
+                OnPropertyChanged(new PropertyChangedEventArgs(UpdaterChangeEventStrings.DownloadError));
+            }
+            else if (MD5Verify(FirmwareUpdaterProperties.FirmwareDownloadFileName, updateMD5))
             {
                 ExtractandLaunch();
             }

@@ -82,6 +82,7 @@ namespace Norvetor.PBox.LoggerSpace
 
                             try
                             {
+                                lock (logItems)
                                 for (int i = 0; i < logItems.Count; i++)
                                 {
                                     writer.WriteLine(logItems[i].logText);                                    
@@ -97,15 +98,15 @@ namespace Norvetor.PBox.LoggerSpace
                             Directory.CreateDirectory(AppProperties.LogSavePath);
                         }
                     }                               
-
-                    // The sleep sits inside the try, so an error skips it and the loop retries at
-                    // once.
-                    Thread.Sleep(1000);
                 }
                 catch
                 {
                     // supporting against aborting 
                 }
+
+                // The sleep sits after the try, so after an error the loop also waits a second
+                // before it retries.
+                Thread.Sleep(1000);
             }
         }
 
@@ -145,7 +146,7 @@ namespace Norvetor.PBox.LoggerSpace
             
             // Insert at 0 keeps newest first, which GetNewLogItems relies on to stop at the first
             // item already seen.
-            logItems.Insert(0, item);
+            lock (logItems) logItems.Insert(0, item);
             OnPropertyChanged(new PropertyChangedEventArgs("NewLogText"));
         }
 

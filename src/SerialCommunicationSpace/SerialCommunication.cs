@@ -131,10 +131,13 @@ namespace Norvetor.PBox.SerialCommunicationSpace
             {
                 ProxyClass.GetLogger().LogMessage("Immediately Serial:" + cmd.GetCommand(), LogSeverity.Log_Debug);
             }
-            // This bypasses the queue and the write timer, so it can interleave with a queued
-            // command already being written.
-            theSerialPort.Write(cmd.GetCommand());
-            theSerialPort.BaseStream.Flush();
+            // This bypasses the queue and the write timer; the lock keeps it from interleaving
+            // with a queued command already being written.
+            lock (theSerialPort)
+            {
+                theSerialPort.Write(cmd.GetCommand());
+                theSerialPort.BaseStream.Flush();
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -213,6 +216,7 @@ namespace Norvetor.PBox.SerialCommunicationSpace
             // with ReadLine, and an event handler would take the bytes from receivedData first.
             if (search == false)
             {
+                port.DataReceived -= DataReceivedHandler;
                 port.DataReceived += DataReceivedHandler;
             }
             port.BaudRate = 38400;
@@ -227,8 +231,8 @@ namespace Norvetor.PBox.SerialCommunicationSpace
             {
                 return false;
             }
-            // One SerialPort instance is reused across reconnects. InitPort runs on every call, so
-            // DataReceivedHandler is subscribed again each time Connect is called.
+            // One SerialPort instance is reused across reconnects. InitPort runs on every call, and
+            // drops the handler it subscribed before, so DataReceivedHandler runs once per event.
             if (theSerialPort == null)
             {
                 theSerialPort = new SerialPort();
@@ -303,12 +307,11 @@ namespace Norvetor.PBox.SerialCommunicationSpace
                     ProcessData(tdata.Substring(0, index));
                     tdata = tdata.Remove(0, index + 2);
                     receivedData.Remove(0, index + 2);
-                    // The loop uses > 0, so a terminator directly after another one stops the
-                    // loop. The rest stays in receivedData until the next DataReceived event, when
-                    // the empty packet is dropped at position zero first.
-                    while ((index = tdata.IndexOf(Norvetor.PBox.Resources.Package_end)) > 0)
+                    // The loop also takes a terminator directly after another one, which is an
+                    // empty packet and is dropped, so the packets after it are not left waiting.
+                    while ((index = tdata.IndexOf(Norvetor.PBox.Resources.Package_end)) >= 0)
                     {
-                        ProcessData(tdata.Substring(0, index));
+                        if (index > 0) ProcessData(tdata.Substring(0, index));
                         tdata = tdata.Remove(0, index + 2);
                         receivedData.Remove(0, index + 2);
                     };
@@ -409,8 +412,11 @@ namespace Norvetor.PBox.SerialCommunicationSpace
                     {
                         ProxyClass.GetLogger().LogMessage("Serial:" + command, LogSeverity.Log_Debug);
                     }
-                    theSerialPort.Write(command);
-                    theSerialPort.BaseStream.Flush();
+                    lock (theSerialPort)
+                    {
+                        theSerialPort.Write(command);
+                        theSerialPort.BaseStream.Flush();
+                    }
                 }
             }
             catch (Exception ex)
