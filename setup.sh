@@ -15,6 +15,7 @@ gcc -shared -fPIC -o stubs/bin/libioctl_shim.so stubs/ioctl_shim.c -ldl
 PRELOAD=$PWD/stubs/bin/libioctl_shim.so
 export MONO_IOMAP=all
 certificate=/var/lib/pbox-update-site/localhost.crt
+rm -f stubs/bin/update_site.log  # an earlier start's 'ready' must not end the wait below
 python3 stubs/update_site.py src/bin/Debug/net48 stubs/bin/site "$(dirname $certificate)" > stubs/bin/update_site.log 2>&1 &
 site_pid=$!
 trap 'kill $site_pid' EXIT
