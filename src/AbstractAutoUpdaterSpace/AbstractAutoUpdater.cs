@@ -195,6 +195,17 @@ namespace Norvetor.PBox.AbstractAutoUpdaterSpace
             }
             return String.Empty;
         }
+        //a failed download has nothing to check, so its own error is logged and raised
+        protected bool DownloadSucceeded(AsyncCompletedEventArgs e)
+        {
+            if (e.Error == null)
+            {
+                return true;
+            }
+            ProxyClass.GetLogger().LogMessage(e.Error.Message, LogSeverity.Log_Error);
+            OnPropertyChanged(new PropertyChangedEventArgs(UpdaterChangeEventStrings.DownloadError));
+            return false;
+        }
         //Verifies downloaded file against md5hash value provided by us server
         protected bool MD5Verify(string filePath, string md5Hash)
         {

@@ -84,13 +84,7 @@ namespace Norvetor.PBox.AppAutoUpdaterSpace
             //pause the thread briefly...
             base.WaitNSeconds(1);
 
-            if (e.Error != null)
-            {
-                //a failed download has nothing to check, so its own error is logged...
-                ((Logger)ProxyClass.GetLogger()).LogMessage(e.Error.Message, LogSeverity.Log_Error);
-                OnPropertyChanged(new PropertyChangedEventArgs(UpdaterChangeEventStrings.DownloadError));
-            }
-            else if (base.MD5Verify((string)AppUpdaterProperties.AppDownloadFileName, (string)base.GetUpdateInfo(Checksum)))
+            if (base.DownloadSucceeded(e) && base.MD5Verify((string)AppUpdaterProperties.AppDownloadFileName, (string)base.GetUpdateInfo(Checksum)))
             {
                 ExtractandLaunch();
             }

@@ -90,12 +90,7 @@ namespace Norvetor.PBox.FirmwareAutoUpdaterSpace
         {
             OnPropertyChanged(new PropertyChangedEventArgs("DOWNLOAD_COMPLETED_PROPERTY"));
             WaitNSeconds(1);
-            if (e.Error != null)
-            {
-                ProxyClass.GetLogger().LogMessage(e.Error.Message, LogSeverity.Log_Error);
-                OnPropertyChanged(new PropertyChangedEventArgs(UpdaterChangeEventStrings.DownloadError));
-            }
-            else if (MD5Verify(FirmwareUpdaterProperties.FirmwareDownloadFileName, updateMD5))
+            if (DownloadSucceeded(e) && MD5Verify(FirmwareUpdaterProperties.FirmwareDownloadFileName, updateMD5))
             {
                 ExtractandLaunch();
             }
