@@ -1,11 +1,5 @@
 namespace Norvetor.PBox.LoggerSpace
 {
-    public static class LogChangeEventStrings
-    {
-        public const string Changed = "LogChanged";
-        public const string Modified = "LogModified";
-    }
-
     /// <summary>
     /// Members carry implicit values from zero upward, so reordering them changes any stored or
     /// compared numbers.
@@ -17,11 +11,5 @@ namespace Norvetor.PBox.LoggerSpace
         Log_Warning,
         Log_Error,
         Log_Debug,
-    }
-
-    public enum AppendLineMode
-    {
-        Append_Line,
-        Replace_Line,
     }
 }

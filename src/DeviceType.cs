@@ -1,0 +1,8 @@
+namespace Norvetor.PBox
+{
+    public enum DeviceType
+    {
+        None,
+        PBox
+    }
+}

@@ -1,0 +1,8 @@
+namespace Norvetor.PBox.LoggerSpace
+{
+    public enum AppendLineMode
+    {
+        Append_Line,
+        Replace_Line,
+    }
+}
