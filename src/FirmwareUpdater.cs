@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.Diagnostics;
 using Norvetor.PBox.PBox_SensorSpace;
 using System.Threading;
-using System.Runtime.CompilerServices;
 
 namespace Norvetor.PBox {
     internal partial class FirmwareUpdater {
@@ -13,7 +12,6 @@ namespace Norvetor.PBox {
         /// Does the whole update in the constructor and returns early if no port is selected or the
         /// user cancels; nothing is extracted or run in those cases.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public FirmwareUpdater(string fwpath, DeviceType deviceType) {
             PrepareUpdate(this);
 
@@ -84,7 +82,6 @@ namespace Norvetor.PBox {
             Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "libusb-win32-device-bin-0.1.12.2", "bin", "amd64"));
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private DialogResult WarningDoNotInterrupt() {
             // Cancel is the default button, so pressing Enter does not start flashing.
             return MessageBox.Show(AppProperties.WarningDoNotInterrupt, "Warning", MessageBoxButtons.OKCancel, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button2, MessageBoxOptions.DefaultDesktopOnly);

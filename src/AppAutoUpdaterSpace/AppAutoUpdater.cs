@@ -6,7 +6,6 @@ using System.Threading;
 using System.Diagnostics;
 using System.Security.Cryptography;
 using System.Security.Policy;
-using System.Runtime.CompilerServices;
 using Norvetor.PBox.AbstractAutoUpdaterSpace;
 using Norvetor.PBox.HelperMethodsSpace;
 using Norvetor.PBox.LoggerSpace;
@@ -32,7 +31,6 @@ namespace Norvetor.PBox.AppAutoUpdaterSpace
         /// <summary>
         /// default constructor - 'private' for this Singleton implementation...
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private AppAutoUpdater()
         {
             // nothing to do really...
@@ -41,7 +39,6 @@ namespace Norvetor.PBox.AppAutoUpdaterSpace
         /// <summary>
         /// checks the update server for a new version of the application
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void CheckForUpdate()
         {
             try
@@ -64,7 +61,6 @@ namespace Norvetor.PBox.AppAutoUpdaterSpace
         /// <summary>
         /// begins the update download process
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void StartAppUpdate()
         {
             RemovePreviousDownload();
@@ -75,7 +71,6 @@ namespace Norvetor.PBox.AppAutoUpdaterSpace
         /// <summary>
         /// defines what happens when the file download is completed
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void client_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
         {
             //call method to invoke a method in the UI to notify the user that the update process has started...
@@ -93,7 +88,6 @@ namespace Norvetor.PBox.AppAutoUpdaterSpace
         /// <summary>
         /// compares the version on the update server with the current installed version
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void CheckVersion()
         {
             System.Version iCurrentAppVersion = default(System.Version);
@@ -119,7 +113,6 @@ namespace Norvetor.PBox.AppAutoUpdaterSpace
         /// <summary>
         /// extract a new version, launch it and exit
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ExtractandLaunch()
         {
             string szCommand = default(string), szTempDir = default(string);
@@ -147,7 +140,6 @@ namespace Norvetor.PBox.AppAutoUpdaterSpace
         /// <summary>
         /// method to remove previous downloads that may be present
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void RemovePreviousDownload()
         {
             try

@@ -1,5 +1,4 @@
 using System.IO;
-using System.Runtime.CompilerServices;
 using Norvetor.PBox.HelperMethodsSpace;
 
 namespace Norvetor.PBox.AppAutoUpdaterSpace
@@ -17,7 +16,6 @@ namespace Norvetor.PBox.AppAutoUpdaterSpace
         /// <summary>
         /// default constructor
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public AppUpdaterProperties()
         {
             // nothing to do really...
@@ -26,7 +24,6 @@ namespace Norvetor.PBox.AppAutoUpdaterSpace
         /// <summary>
         /// static constructor
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         static AppUpdaterProperties()
         {
             //set the file name for installer download...

@@ -5,7 +5,6 @@ using System.Collections.Concurrent;
 using System.IO.Ports;
 using System.Text;
 using System.Timers;
-using System.Runtime.CompilerServices;
 
 namespace Norvetor.PBox.SerialCommunicationSpace
 {
@@ -38,7 +37,6 @@ namespace Norvetor.PBox.SerialCommunicationSpace
         // The threads that will check the ports.
         BackgroundWorker[] findDeviceThreads;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public SerialCommunication()
         {
             SerialWrites = new ConcurrentQueue<string>();
@@ -59,13 +57,11 @@ namespace Norvetor.PBox.SerialCommunicationSpace
             AppDomain.CurrentDomain.ProcessExit += (sender, e) => CloseSerialOnExit();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override void SetManualSearchOnPort(string port)
         {
             searchOnPort = port;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override void Cleanup()
         {
             searchTimer.Stop();
@@ -99,7 +95,6 @@ namespace Norvetor.PBox.SerialCommunicationSpace
             GC.Collect();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void CloseSerialOnExit()
         {
             try
@@ -112,19 +107,16 @@ namespace Norvetor.PBox.SerialCommunicationSpace
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override void Init(string port)
         {
             searchOnPort = port;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override void SendData(DeviceCommand cmd)
         {
             SerialWrites.Enqueue(cmd.GetCommand());
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override void SendDataImmediately(DeviceCommand cmd)
         {
             if (AppProperties.Debugging == true)
@@ -140,7 +132,6 @@ namespace Norvetor.PBox.SerialCommunicationSpace
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override string[] GetPortNames()
         {
             List<string> foundPorts = new List<string>();
@@ -155,7 +146,6 @@ namespace Norvetor.PBox.SerialCommunicationSpace
             return foundPorts.ToArray();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override bool IsConnected()
         {
             bool isConnected = false;
@@ -175,7 +165,6 @@ namespace Norvetor.PBox.SerialCommunicationSpace
             return isConnected;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override void CloseConnection()
         {
             if (theSerialPort != null)
@@ -191,7 +180,6 @@ namespace Norvetor.PBox.SerialCommunicationSpace
             ProxyClass.GetDeviceInformation().DeviceFirmware = AppProperties.invalid_firmware;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override string GetConnectionPortName()
         {
             if (theSerialPort != null)
@@ -204,7 +192,6 @@ namespace Norvetor.PBox.SerialCommunicationSpace
             return string.Empty;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void InitPort(ref SerialPort port, string portName, bool search)
         {
             //sets the fixed port parameters for serial connection
@@ -224,7 +211,6 @@ namespace Norvetor.PBox.SerialCommunicationSpace
             port.DtrEnable = false;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool Connect(string port)
         {
             if (port.ToUpper().StartsWith(Norvetor.PBox.Resources.Serial_Port_Name) == false)
@@ -273,7 +259,6 @@ namespace Norvetor.PBox.SerialCommunicationSpace
             return false;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void DataReceivedHandler(object sender, SerialDataReceivedEventArgs e)
         {
             SerialPort lport = (SerialPort)sender;
@@ -324,7 +309,6 @@ namespace Norvetor.PBox.SerialCommunicationSpace
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ProcessData(string indata)
         {
             int index = 0;
@@ -377,7 +361,6 @@ namespace Norvetor.PBox.SerialCommunicationSpace
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ClearWriteQueue()
         {
             string command;
@@ -386,7 +369,6 @@ namespace Norvetor.PBox.SerialCommunicationSpace
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void WriteToDevice(object sender, ElapsedEventArgs e)
         {
             // When there is no connection, pending commands are discarded instead of kept, so they
@@ -425,7 +407,6 @@ namespace Norvetor.PBox.SerialCommunicationSpace
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void SearchDevice(object sender, ElapsedEventArgs e)
         {
             if (IsConnected())
@@ -450,7 +431,6 @@ namespace Norvetor.PBox.SerialCommunicationSpace
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void FindDeviceOnPort(object sender, DoWorkEventArgs e)
         {
             var worker = (BackgroundWorker)sender;
@@ -539,7 +519,6 @@ namespace Norvetor.PBox.SerialCommunicationSpace
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void  SpawnBackgroundWorker(int i, string port)
         {
             if (findDeviceThreads == null)
