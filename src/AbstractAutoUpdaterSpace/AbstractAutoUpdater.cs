@@ -58,8 +58,8 @@ namespace Norvetor.PBox.AbstractAutoUpdaterSpace
         protected void client_DownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e)
         {
             //next 2 lines are responsible for updating file download progress
-            bytesReceived = double.Parse(e.BytesReceived.ToString());
-            totalBytes = double.Parse(e.TotalBytesToReceive.ToString());
+            bytesReceived = e.BytesReceived;
+            totalBytes = e.TotalBytesToReceive;
             OnPropertyChanged(new PropertyChangedEventArgs(UpdaterChangeEventStrings.DownloadProgress));
         }
         protected abstract void client_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e);
@@ -108,7 +108,7 @@ namespace Norvetor.PBox.AbstractAutoUpdaterSpace
                     };
                     ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
 
-                    string[] sourceStrings = client.DownloadString((string)AbstractUpdaterProperties.UpdateSourceHTTPS).Split(new[] { "\r\n", "\n" }, StringSplitOptions.None);
+                    string[] sourceStrings = client.DownloadString(AbstractUpdaterProperties.UpdateSourceHTTPS).Split(new[] { "\r\n", "\n" }, StringSplitOptions.None);
                     updateInfo = new List<string>(sourceStrings);
                 }
                 catch (Exception e)

@@ -4,7 +4,7 @@ namespace Norvetor.PBox.AbstractAutoUpdaterSpace
 {
     class AbstractUpdaterProperties
     {
-        public static readonly object UpdateSourceHTTPS =
+        public static readonly string UpdateSourceHTTPS =
       @"https://"
       + Application.ProductName.Substring(Application.ProductName.IndexOf(".") + 4) + @"/Update/version.txt";
     }

@@ -54,7 +54,7 @@ namespace Norvetor.PBox.AppAutoUpdaterSpace
             catch
             {
                 //log the exception occurence...
-                ((Logger)ProxyClass.GetLogger()).LogMessage(Norvetor.PBox.HelperMethodsSpace.Language.CurrentLanguage.Sentence68, LogSeverity.Log_Error);
+                ProxyClass.GetLogger().LogMessage(Norvetor.PBox.HelperMethodsSpace.Language.CurrentLanguage.Sentence68, LogSeverity.Log_Error);
             }
         }
 
@@ -65,7 +65,7 @@ namespace Norvetor.PBox.AppAutoUpdaterSpace
         {
             RemovePreviousDownload();
             //call method to download the file and start the update...
-            DownloadAndStartUpdate(Language.CurrentLanguage.Sentence84, (string)AppUpdaterProperties.AppDownloadFileName);
+            DownloadAndStartUpdate(Language.CurrentLanguage.Sentence84, AppUpdaterProperties.AppDownloadFileName);
         }
 
         /// <summary>
@@ -79,7 +79,7 @@ namespace Norvetor.PBox.AppAutoUpdaterSpace
             //pause the thread briefly...
             base.WaitNSeconds(1);
 
-            if (base.DownloadSucceeded(e) && base.MD5Verify((string)AppUpdaterProperties.AppDownloadFileName, (string)base.GetUpdateInfo(Checksum)))
+            if (base.DownloadSucceeded(e) && base.MD5Verify(AppUpdaterProperties.AppDownloadFileName, base.GetUpdateInfo(Checksum)))
             {
                 ExtractandLaunch();
             }
@@ -106,7 +106,7 @@ namespace Norvetor.PBox.AppAutoUpdaterSpace
             }
             catch
             {
-                ((Logger)ProxyClass.GetLogger()).LogMessage(Language.CurrentLanguage.Sentence87, LogSeverity.Log_Error);
+                ProxyClass.GetLogger().LogMessage(Language.CurrentLanguage.Sentence87, LogSeverity.Log_Error);
             }
         }
 
@@ -117,15 +117,15 @@ namespace Norvetor.PBox.AppAutoUpdaterSpace
         {
             string szCommand = default(string), szTempDir = default(string);
 
-            szCommand = (string)base.GetUpdateInfo(Language.CurrentLanguage.Sentence84);
+            szCommand = base.GetUpdateInfo(Language.CurrentLanguage.Sentence84);
             szCommand = szCommand.Substring(szCommand.LastIndexOf('/') + 1);
             szCommand = szCommand.Replace(Coordinates, Extension);
 
-            szTempDir = (string)Path.GetTempPath() + szCommand;
+            szTempDir = Path.GetTempPath() + szCommand;
             //remove the file if it exists
             this.DeleteOldFile(szTempDir);
 
-            this.ExtractFile((string)AppUpdaterProperties.AppDownloadFileName);
+            this.ExtractFile(AppUpdaterProperties.AppDownloadFileName);
             try
             {
                 Process.Start(szTempDir);
@@ -133,7 +133,7 @@ namespace Norvetor.PBox.AppAutoUpdaterSpace
             }
             catch (Exception ex)
             {
-                ((Logger)ProxyClass.GetLogger()).LogMessage(Language.CurrentLanguage.Sentence88 + ex.Message, LogSeverity.Log_Error);
+                ProxyClass.GetLogger().LogMessage(Language.CurrentLanguage.Sentence88 + ex.Message, LogSeverity.Log_Error);
             }
         }
 
@@ -144,7 +144,7 @@ namespace Norvetor.PBox.AppAutoUpdaterSpace
         {
             try
             {
-                File.Delete((string)AppUpdaterProperties.AppDownloadFileName);
+                File.Delete(AppUpdaterProperties.AppDownloadFileName);
             }
             catch { }
         }

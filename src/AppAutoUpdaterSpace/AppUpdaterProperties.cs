@@ -11,7 +11,7 @@ namespace Norvetor.PBox.AppAutoUpdaterSpace
         /// <summary>
         /// field representing the AppDownload file name
         /// </summary>
-        public static readonly object AppDownloadFileName;
+        public static readonly string AppDownloadFileName;
 
         /// <summary>
         /// default constructor

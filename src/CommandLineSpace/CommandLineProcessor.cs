@@ -37,7 +37,7 @@ namespace Norvetor.PBox.CommandLineSpace
                 {
                     if (i + 1 < args.Length)
                     {
-                        deviceId = args[i + 1].ToString();
+                        deviceId = args[i + 1];
                     }
                     // The value is skipped even when absent, so a trailing key leaves the ID
                     // empty.
@@ -48,7 +48,7 @@ namespace Norvetor.PBox.CommandLineSpace
                     if (i + 1 < args.Length)
                     {
                         // A failed parse leaves length at 0.
-                        Int32.TryParse(args[i + 1].ToString(), NumberStyles.Number, CultureInfo.InvariantCulture, out length);
+                        Int32.TryParse(args[i + 1], NumberStyles.Number, CultureInfo.InvariantCulture, out length);
                     }
                     i++;
                 }

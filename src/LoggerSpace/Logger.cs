@@ -74,7 +74,7 @@ namespace Norvetor.PBox.LoggerSpace
             {
                 try
                 {
-                    if (((MainForm)ProxyClass.GetMainForm()).GetAutoSaveLog())
+                    if (ProxyClass.GetMainForm().GetAutoSaveLog())
                     {
                         if (FileOrDirectoryExists(AppProperties.LogSavePath))
                         {

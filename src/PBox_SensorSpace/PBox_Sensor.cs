@@ -39,14 +39,14 @@ namespace Norvetor.PBox.PBox_SensorSpace
         }
         
         /// <summary>
-        /// Needs the main form from ProxyClass to be a MainForm, since its selected port is read
-        /// during construction.
+        /// Needs the main form to be set in ProxyClass, since its selected port is read during
+        /// construction.
         /// </summary>
         private PBox_Sensor()
         {
             theProtocol = new CommandProtocol();
             theSource = new SerialCommunication();
-            theSource.Init(((MainForm)ProxyClass.GetMainForm()).GetSelectedPort());
+            theSource.Init(ProxyClass.GetMainForm().GetSelectedPort());
         }
 
         public void Cleanup()
@@ -69,7 +69,7 @@ namespace Norvetor.PBox.PBox_SensorSpace
         {
             if (!IsValid(ticket))
             {
-                ((Logger)ProxyClass.GetLogger()).LogMessage(String.Format("Message == {0} !", ticket), LogSeverity.Log_Debug);
+                ProxyClass.GetLogger().LogMessage(String.Format("Message == {0} !", ticket), LogSeverity.Log_Debug);
                 return false;
             }
 
@@ -151,7 +151,7 @@ namespace Norvetor.PBox.PBox_SensorSpace
 
         public void StartPulse(int duration)
         {
-            if (AppProperties.Debugging) ((Logger)ProxyClass.GetLogger()).LogMessage(String.Format("Starting pulse..."), LogSeverity.Log_Debug);
+            if (AppProperties.Debugging) ProxyClass.GetLogger().LogMessage("Starting pulse...", LogSeverity.Log_Debug);
 
             // The duration is sent as its decimal text inside the assembled pulse command.
             theSource.SendData(theProtocol.AssembleCommand(theProtocol.Pulse, duration.ToString()));
@@ -212,7 +212,7 @@ namespace Norvetor.PBox.PBox_SensorSpace
                     retryConnection--;
                     if (retryConnection < 0)
                     {
-                        ((Logger)ProxyClass.GetLogger()).LogMessage(String.Format("Could not connect to {0}", comPort), LogSeverity.Log_Error);
+                        ProxyClass.GetLogger().LogMessage(String.Format("Could not connect to {0}", comPort), LogSeverity.Log_Error);
                         // If no connection is made, the whole application is shut down after the
                         // error is logged.
                         Application.Exit();

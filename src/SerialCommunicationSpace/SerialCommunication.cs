@@ -234,7 +234,7 @@ namespace Norvetor.PBox.SerialCommunicationSpace
                 theSerialPort.DtrEnable = false;
                 theSerialPort.Open();
                 theSerialPort.DtrEnable = true;
-                ProxyClass.GetLogger().LogMessage(string.Format(Norvetor.PBox.Resources.Port_Opened, theSerialPort.PortName.ToString()), LogSeverity.Log_Info);
+                ProxyClass.GetLogger().LogMessage(string.Format(Norvetor.PBox.Resources.Port_Opened, theSerialPort.PortName), LogSeverity.Log_Info);
                 // The header is sent right after opening. The device's reply arrives through
                 // DataReceivedHandler and sets the type and firmware in ProcessData.
                 theSerialPort.Write(Norvetor.PBox.Resources.Device_header);
