@@ -19,14 +19,14 @@ namespace Norvetor.PBox.AppAutoUpdaterSpace
     public class AppAutoUpdater : AbstractAutoUpdater<AppAutoUpdater>
     {
         // the notice raised when the package download completes
-        private const string Useless = UpdaterChangeEventStrings.InProgress;
+        private const string UpdateInProgress = UpdaterChangeEventStrings.InProgress;
         // keys in version.txt
         private const string Checksum = "APP_MD5_KEY";
         private const string Version = "APP_VERSION_KEY";
         private const string Changelog = "APP_CHANGELOG_KEY";
-        // the package's file name ends in Coordinates, the program's in Extension
-        private const string Coordinates = ".zip";
-        private const string Extension = ".exe";
+        // the package's file name ends in PackageExtension, the program's in ProgramExtension
+        private const string PackageExtension = ".zip";
+        private const string ProgramExtension = ".exe";
 
         /// <summary>
         /// default constructor - 'private' for this Singleton implementation...
@@ -74,7 +74,7 @@ namespace Norvetor.PBox.AppAutoUpdaterSpace
         protected override void client_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
         {
             //call method to invoke a method in the UI to notify the user that the update process has started...
-            OnPropertyChanged(new PropertyChangedEventArgs(Useless));
+            OnPropertyChanged(new PropertyChangedEventArgs(UpdateInProgress));
 
             //pause the thread briefly...
             base.WaitNSeconds(1);
@@ -90,18 +90,18 @@ namespace Norvetor.PBox.AppAutoUpdaterSpace
         /// </summary>
         private void CheckVersion()
         {
-            System.Version iCurrentAppVersion = default(System.Version);
+            System.Version currentAppVersion = default(System.Version);
             try
             {
                 var actualVersion = base.GetUpdateInfo(Version);
-                System.Version vLatestVersion = new System.Version(actualVersion.Substring(actualVersion.IndexOf("=", System.StringComparison.Ordinal) + 1));
+                System.Version latestVersion = new System.Version(actualVersion.Substring(actualVersion.IndexOf("=", System.StringComparison.Ordinal) + 1));
                 //get the current version
-                iCurrentAppVersion = new System.Version(Application.ProductVersion);
+                currentAppVersion = new System.Version(Application.ProductVersion);
                 //compare against the XML - local to the actual version number
-                if (vLatestVersion.CompareTo(iCurrentAppVersion) > 0)
+                if (latestVersion.CompareTo(currentAppVersion) > 0)
                 {
                     //there is a new version available, so we'll prompt the user to download...
-                    new AutoUpdaterDialog(iCurrentAppVersion.ToString(), vLatestVersion.ToString(), GetChangelog(Changelog));
+                    new AutoUpdaterDialog(currentAppVersion.ToString(), latestVersion.ToString(), GetChangelog(Changelog));
                 }
             }
             catch
@@ -115,20 +115,20 @@ namespace Norvetor.PBox.AppAutoUpdaterSpace
         /// </summary>
         private void ExtractandLaunch()
         {
-            string szCommand = default(string), szTempDir = default(string);
+            string programFile = default(string), programPath = default(string);
 
-            szCommand = base.GetUpdateInfo(Language.CurrentLanguage.Sentence84);
-            szCommand = szCommand.Substring(szCommand.LastIndexOf('/') + 1);
-            szCommand = szCommand.Replace(Coordinates, Extension);
+            programFile = base.GetUpdateInfo(Language.CurrentLanguage.Sentence84);
+            programFile = programFile.Substring(programFile.LastIndexOf('/') + 1);
+            programFile = programFile.Replace(PackageExtension, ProgramExtension);
 
-            szTempDir = Path.GetTempPath() + szCommand;
+            programPath = Path.GetTempPath() + programFile;
             //remove the file if it exists
-            this.DeleteOldFile(szTempDir);
+            this.DeleteOldFile(programPath);
 
             this.ExtractFile(AppUpdaterProperties.AppDownloadFileName);
             try
             {
-                Process.Start(szTempDir);
+                Process.Start(programPath);
                 Application.Exit();
             }
             catch (Exception ex)

@@ -98,16 +98,16 @@ namespace Norvetor.PBox.FirmwareAutoUpdaterSpace
 
         private void ExtractandLaunch()
         {
-            String Updater;
-            Updater = GetUpdateInfo(updateFile);
-            Updater = Updater.Substring(Updater.LastIndexOf('/') + 1);
-            Updater = Updater.Replace("UPDATER_NAME_OLD_PART", "UPDATER_NAME_NEW_PART");
-            Updater = System.IO.Path.GetTempPath() + Updater;
-            DeleteOldFile(Updater);
+            String firmwarePath;
+            firmwarePath = GetUpdateInfo(updateFile);
+            firmwarePath = firmwarePath.Substring(firmwarePath.LastIndexOf('/') + 1);
+            firmwarePath = firmwarePath.Replace("UPDATER_NAME_OLD_PART", "UPDATER_NAME_NEW_PART");
+            firmwarePath = System.IO.Path.GetTempPath() + firmwarePath;
+            DeleteOldFile(firmwarePath);
             ExtractFile(FirmwareUpdaterProperties.FirmwareDownloadFileName);
             try
             {
-                new FirmwareUpdater(Updater, ProxyClass.GetDeviceInformation().GetDeviceType());
+                new FirmwareUpdater(firmwarePath, ProxyClass.GetDeviceInformation().GetDeviceType());
                 Thread.Sleep(100 * 10);
             }
             catch (Exception exc)

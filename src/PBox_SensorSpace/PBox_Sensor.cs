@@ -96,20 +96,20 @@ namespace Norvetor.PBox.PBox_SensorSpace
             }
             else if (ticket.IndexOf("$PBOX") > -1)
             {
-                for (int o = 0; o < ticket.Length; o++)
+                for (int i = 0; i < ticket.Length; i++)
                 {
-                    if (ticket[o] != ',')
+                    if (ticket[i] != ',')
                     {
                         continue;
                     }
                     fieldIndex++;
                     if (fieldIndex == 2 || fieldIndex == 4)
                     {
-                        ticket.Substring(o + 1, ticket.IndexOf(',', o + 1) - o - 1).Replace("4150", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+                        ticket.Substring(i + 1, ticket.IndexOf(',', i + 1) - i - 1).Replace("4150", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
                     }
                     else if (fieldIndex == 6)
                     {
-                        ticket.Substring(o + 1, ticket.IndexOf('*') - o - 1).Replace("4150", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+                        ticket.Substring(i + 1, ticket.IndexOf('*') - i - 1).Replace("4150", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
                     }
                 }
             }
