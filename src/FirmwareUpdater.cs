@@ -25,10 +25,10 @@ namespace Norvetor.PBox {
             if (result == DialogResult.Cancel) return;
 
             string tempFilePath;
-            tempFilePath = Path.Combine(Path.GetTempPath(), "avrdude.exe");
+            tempFilePath = Path.Combine(Path.GetTempPath(), AppProperties.AVRDudeExe);
             File.WriteAllBytes(tempFilePath, Properties.Resources.avrdude);
             string tempFilePathConfig;
-            tempFilePathConfig = Path.Combine(Path.GetTempPath(), "avrdude.conf");
+            tempFilePathConfig = Path.Combine(Path.GetTempPath(), AppProperties.AVRDudeConf);
             File.WriteAllBytes(tempFilePathConfig, Properties.Resources.avrdudeconf);
             string tempFilePathDriver;
             tempFilePathDriver = Path.Combine(Path.GetTempPath(), "libusb-win32-device-bin-0.1.12.2\\bin\\amd64\\libusb0.sys");
@@ -52,7 +52,7 @@ namespace Norvetor.PBox {
             // started here.
             bool isRunning = true;
             while (isRunning) {
-                if (Process.GetProcessesByName("avrdude").Length != 0) {
+                if (Process.GetProcessesByName(AppProperties.AVRDudeProcessName).Length != 0) {
                     Console.WriteLine("avrdude is still running");
                     Thread.Sleep(1000);
                 } else {

@@ -108,7 +108,7 @@ namespace Norvetor.PBox.FirmwareAutoUpdaterSpace
             try
             {
                 new FirmwareUpdater(firmwarePath, ProxyClass.GetDeviceInformation().GetDeviceType());
-                Thread.Sleep(100 * 10);
+                Thread.Sleep(1000);
             }
             catch (Exception exc)
             {

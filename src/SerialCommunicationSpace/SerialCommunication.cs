@@ -195,9 +195,9 @@ namespace Norvetor.PBox.SerialCommunicationSpace
         private void InitPort(ref SerialPort port, string portName, bool search)
         {
             //sets the fixed port parameters for serial connection
-            port.StopBits = StopBits.One;
-            port.Parity = Parity.None;
-            port.DataBits = 8;
+            port.StopBits = SerialProperties.SerialStopBits;
+            port.Parity = SerialProperties.SerialParity;
+            port.DataBits = SerialProperties.SerialDataBits;
             port.PortName = portName;
             // Search ports must not feed DataReceivedHandler. They read the reply synchronously
             // with ReadLine, and an event handler would take the bytes from receivedData first.
@@ -206,9 +206,9 @@ namespace Norvetor.PBox.SerialCommunicationSpace
                 port.DataReceived -= DataReceivedHandler;
                 port.DataReceived += DataReceivedHandler;
             }
-            port.BaudRate = 38400;
-            port.Handshake = Handshake.None;
-            port.DtrEnable = false;
+            port.BaudRate = SerialProperties.SerialBaudRate;
+            port.Handshake = SerialProperties.SerialHandShake;
+            port.DtrEnable = SerialProperties.DtrEnable;
         }
 
         private bool Connect(string port)
