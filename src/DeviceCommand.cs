@@ -15,7 +15,6 @@ namespace Norvetor.PBox
 		/// </summary>
 		public DeviceCommand(string cmd, bool reply)
 		{
-			command = string.Empty;
 			command = cmd;
 			this.reply = reply;
 		}

@@ -24,14 +24,11 @@ namespace Norvetor.PBox {
             var result = WarningDoNotInterrupt();
             if (result == DialogResult.Cancel) return;
 
-            string tempFilePath;
-            tempFilePath = Path.Combine(Path.GetTempPath(), AppProperties.AVRDudeExe);
+            string tempFilePath = Path.Combine(Path.GetTempPath(), AppProperties.AVRDudeExe);
             File.WriteAllBytes(tempFilePath, Properties.Resources.avrdude);
-            string tempFilePathConfig;
-            tempFilePathConfig = Path.Combine(Path.GetTempPath(), AppProperties.AVRDudeConf);
+            string tempFilePathConfig = Path.Combine(Path.GetTempPath(), AppProperties.AVRDudeConf);
             File.WriteAllBytes(tempFilePathConfig, Properties.Resources.avrdudeconf);
-            string tempFilePathDriver;
-            tempFilePathDriver = Path.Combine(Path.GetTempPath(), "libusb-win32-device-bin-0.1.12.2\\bin\\amd64\\libusb0.sys");
+            string tempFilePathDriver = Path.Combine(Path.GetTempPath(), "libusb-win32-device-bin-0.1.12.2\\bin\\amd64\\libusb0.sys");
             File.WriteAllBytes(tempFilePathDriver, Properties.Resources.libusb);
 
             var cmdProcess = new ProcessStartInfo();

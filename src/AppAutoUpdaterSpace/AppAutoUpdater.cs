@@ -90,13 +90,12 @@ namespace Norvetor.PBox.AppAutoUpdaterSpace
         /// </summary>
         private void CheckVersion()
         {
-            System.Version currentAppVersion = default(System.Version);
             try
             {
                 var actualVersion = base.GetUpdateInfo(Version);
                 System.Version latestVersion = new System.Version(actualVersion.Substring(actualVersion.IndexOf("=", System.StringComparison.Ordinal) + 1));
                 //get the current version
-                currentAppVersion = new System.Version(Application.ProductVersion);
+                System.Version currentAppVersion = new System.Version(Application.ProductVersion);
                 //compare against the XML - local to the actual version number
                 if (latestVersion.CompareTo(currentAppVersion) > 0)
                 {
@@ -115,13 +114,11 @@ namespace Norvetor.PBox.AppAutoUpdaterSpace
         /// </summary>
         private void ExtractandLaunch()
         {
-            string programFile = default(string), programPath = default(string);
-
-            programFile = base.GetUpdateInfo(Language.CurrentLanguage.Sentence84);
+            string programFile = base.GetUpdateInfo(Language.CurrentLanguage.Sentence84);
             programFile = programFile.Substring(programFile.LastIndexOf('/') + 1);
             programFile = programFile.Replace(PackageExtension, ProgramExtension);
 
-            programPath = Path.GetTempPath() + programFile;
+            string programPath = Path.GetTempPath() + programFile;
             //remove the file if it exists
             this.DeleteOldFile(programPath);
 

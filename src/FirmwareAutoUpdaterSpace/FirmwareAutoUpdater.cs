@@ -40,19 +40,16 @@ namespace Norvetor.PBox.FirmwareAutoUpdaterSpace
         {
             try
             {
-                string  updateInfo = "";
-                Version installed;
-
                 // GetUpdateInfo returns "VAR=VALUE". We need VALUE.
                 // Now compare request results with installed version.
                 String req = GetUpdateInfo("FIRMWARE_VERSION_KEY");
                 Version requested = new Version(req.Substring(req.IndexOf('=') + 1));
 
-                installed = new Version(ProxyClass.GetDeviceInformation().DeviceFirmware);
+                Version installed = new Version(ProxyClass.GetDeviceInformation().DeviceFirmware);
 
                 if (requested.CompareTo(installed) > 0)
                 {
-                    var result = new FirmwareUpdateDialog(installed.ToString(), requested.ToString()).ShowDialog();
+                    new FirmwareUpdateDialog(installed.ToString(), requested.ToString()).ShowDialog();
                 }
             }
             catch (Exception e)
@@ -98,8 +95,7 @@ namespace Norvetor.PBox.FirmwareAutoUpdaterSpace
 
         private void ExtractandLaunch()
         {
-            String firmwarePath;
-            firmwarePath = GetUpdateInfo(updateFile);
+            String firmwarePath = GetUpdateInfo(updateFile);
             firmwarePath = firmwarePath.Substring(firmwarePath.LastIndexOf('/') + 1);
             firmwarePath = firmwarePath.Replace("UPDATER_NAME_OLD_PART", "UPDATER_NAME_NEW_PART");
             firmwarePath = System.IO.Path.GetTempPath() + firmwarePath;
