@@ -89,7 +89,7 @@ namespace Norvetor.PBox.AbstractAutoUpdaterSpace
             dlThread.Start();
         }
         //gets server's version of software in the form of a string list
-        protected void DownloadXML()
+        protected void DownloadUpdateInfo()
         {
             using (WebClient client = new WebClient())
             {
@@ -180,7 +180,7 @@ namespace Norvetor.PBox.AbstractAutoUpdaterSpace
         {
             //gaurd clause
             if (this.updateInfo == null || this.updateInfo.Count <= 0)
-                DownloadXML();
+                DownloadUpdateInfo();
             if (this.updateInfo == null)
             {
                 throw new Exception("Update information could not be obtained.");

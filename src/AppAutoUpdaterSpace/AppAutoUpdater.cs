@@ -45,8 +45,8 @@ namespace Norvetor.PBox.AppAutoUpdaterSpace
             {
                 new System.Threading.Thread(new ThreadStart(delegate
                 {
-                    //get the xml file from the update server...
-                    base.DownloadXML();
+                    //get the version file from the update server...
+                    base.DownloadUpdateInfo();
                     //call the private version to do the checking logic...
                     CheckVersion();
                 })).Start();
@@ -92,11 +92,11 @@ namespace Norvetor.PBox.AppAutoUpdaterSpace
         {
             try
             {
-                var actualVersion = base.GetUpdateInfo(Version);
-                System.Version latestVersion = new System.Version(actualVersion.Substring(actualVersion.IndexOf("=", System.StringComparison.Ordinal) + 1));
+                var siteVersion = base.GetUpdateInfo(Version);
+                System.Version latestVersion = new System.Version(siteVersion.Substring(siteVersion.IndexOf("=", System.StringComparison.Ordinal) + 1));
                 //get the current version
                 System.Version currentAppVersion = new System.Version(Application.ProductVersion);
-                //compare against the XML - local to the actual version number
+                //compare the site's version against the local one
                 if (latestVersion.CompareTo(currentAppVersion) > 0)
                 {
                     //there is a new version available, so we'll prompt the user to download...
