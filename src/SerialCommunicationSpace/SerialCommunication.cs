@@ -458,19 +458,19 @@ namespace Norvetor.PBox.SerialCommunicationSpace
                     ProxyClass.GetLogger().LogMessage(Norvetor.PBox.Resources.Request_info + port.PortName, LogSeverity.Log_Debug);
                 }
                 port.Write(Norvetor.PBox.Resources.Device_header);
-                string st = port.ReadLine();
+                string reply = port.ReadLine();
                 if (AppProperties.Debugging == true)
                 {
                     ProxyClass.GetLogger().LogMessage(Norvetor.PBox.Resources.Response_info + port.PortName, LogSeverity.Log_Debug);
-                    ProxyClass.GetLogger().LogMessage(st, LogSeverity.Log_Info);
+                    ProxyClass.GetLogger().LogMessage(reply, LogSeverity.Log_Info);
                 }
                 // A port is accepted when the reply contains the protocol id together with the
                 // speed limit marker, or when it contains a plain OK response.
                 if ((
-                    (st.Contains(Norvetor.PBox.Resources.Protocol_Id) == true) &&
-                    (st.Contains(Resources.Change_speed_Limit) == true)
+                    (reply.Contains(Norvetor.PBox.Resources.Protocol_Id) == true) &&
+                    (reply.Contains(Resources.Change_speed_Limit) == true)
                     ) ||
-                    (st.Contains(Norvetor.PBox.Resources.Response_Ok) == true)
+                    (reply.Contains(Norvetor.PBox.Resources.Response_Ok) == true)
                    )
                 {
                     if (AppProperties.Debugging == true)
