@@ -37,6 +37,9 @@ namespace Norvetor.PBox.SerialCommunicationSpace
         // The threads that will check the ports.
         BackgroundWorker[] findDeviceThreads;
 
+        // Whether the program runs on Mono, which never raises DataReceived
+        static readonly bool RunsOnMono = Type.GetType("Mono.Runtime") != null;
+
         public SerialCommunication()
         {
             SerialWrites = new ConcurrentQueue<string>();
@@ -381,7 +384,7 @@ namespace Norvetor.PBox.SerialCommunicationSpace
             try
             {
                 // Mono never raises DataReceived, so the write timer hands it the waiting bytes.
-                if (Type.GetType("Mono.Runtime") != null && theSerialPort.BytesToRead > 0)
+                if (RunsOnMono && theSerialPort.BytesToRead > 0)
                 {
                     lock (receivedData) DataReceivedHandler(theSerialPort, null);
                 }
